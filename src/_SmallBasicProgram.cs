@@ -210,9 +210,6 @@ internal sealed class _SmallBasicProgram
 			Microsoft.SmallBasic.Library.Shapes.Remove(ksztalt);
 			ksztalt = Microsoft.SmallBasic.Library.Shapes.AddRectangle((ksztaltszer*bok), (ksztaltwys*bok));
 			Microsoft.SmallBasic.Library.Shapes.Move(ksztalt, x, y);
-			// This follows the same move-then-advance step as ruszksztalt, so y stays one cell
-			// ahead of the drawn position.
-			y = y+bok;
 		}
 	}
 	
