@@ -263,7 +263,7 @@ internal sealed class _SmallBasicProgram
 				// source row is read before it is overwritten.
 				Microsoft.SmallBasic.Library.GraphicsWindow.BrushColor = Microsoft.SmallBasic.Library.GraphicsWindow.GetPixel(((i-(1))*bok+((Microsoft.SmallBasic.Library.Primitive)15)), ((j-(3))*bok+((Microsoft.SmallBasic.Library.Primitive)45)));
 				// przepisanie kolorów poprzednich wierszy.
-				Microsoft.SmallBasic.Library.GraphicsWindow.FillRectangle(((i-(1))*bok), ((j-(1))*bok), (bok-(1)), (bok-(1)));
+				Microsoft.SmallBasic.Library.GraphicsWindow.FillRectangle(((i-(1))*bok+(1)), ((j-(1))*bok+(1)), (bok-(1)), (bok-(1)));
 				i = i+1;
 			}
 		}
