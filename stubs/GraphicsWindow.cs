@@ -27,7 +27,6 @@ namespace Microsoft.SmallBasic.Library
 
 		public static Primitive Width
 		{
-			get { return Window.ClientSize.Width; }
 			set { Resize(Whole(value), Window.ClientSize.Height); }
 		}
 
