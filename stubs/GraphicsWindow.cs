@@ -27,13 +27,13 @@ namespace Microsoft.SmallBasic.Library
 
 		public static Primitive Width
 		{
-			set { Resize(Whole(value), Window.ClientSize.Height); }
+			set { Resize(value.Whole, Window.ClientSize.Height); }
 		}
 
 		public static Primitive Height
 		{
 			get { return Window.ClientSize.Height; }
-			set { Resize(Window.ClientSize.Width, Whole(value)); }
+			set { Resize(Window.ClientSize.Width, value.Whole); }
 		}
 
 		static void Resize(int width, int height)
@@ -41,11 +41,6 @@ namespace Microsoft.SmallBasic.Library
 			Window.ClientSize = new Size(width, height);
 			Window.BackgroundImage = new Bitmap(width, height);
 			Draw(canvas => canvas.Clear(Color.White));
-		}
-
-		internal static int Whole(Primitive value)
-		{
-			return (int)(value.Number ?? 0);
 		}
 
 		internal static Color Brush
@@ -64,18 +59,18 @@ namespace Microsoft.SmallBasic.Library
 
 		public static void DrawRectangle(Primitive x, Primitive y, Primitive width, Primitive height)
 		{
-			Draw(canvas => canvas.DrawRectangle(Pens.Black, Whole(x), Whole(y), Whole(width), Whole(height)));
+			Draw(canvas => canvas.DrawRectangle(Pens.Black, x.Whole, y.Whole, width.Whole, height.Whole));
 		}
 
 		public static void FillRectangle(Primitive x, Primitive y, Primitive width, Primitive height)
 		{
-			Draw(canvas => canvas.FillRectangle(new SolidBrush(Brush), Whole(x), Whole(y), Whole(width), Whole(height)));
+			Draw(canvas => canvas.FillRectangle(new SolidBrush(Brush), x.Whole, y.Whole, width.Whole, height.Whole));
 		}
 
 		// The colour of the background at (x, y) as "#RRGGBB"; shapes are not part of it.
 		public static Primitive GetPixel(Primitive x, Primitive y)
 		{
-			var color = ((Bitmap)Window.BackgroundImage).GetPixel(Whole(x), Whole(y));
+			var color = ((Bitmap)Window.BackgroundImage).GetPixel(x.Whole, y.Whole);
 			return string.Format("#{0:X2}{1:X2}{2:X2}", color.R, color.G, color.B);
 		}
 
@@ -116,14 +111,14 @@ namespace Microsoft.SmallBasic.Library
 		public static Primitive AddRectangle(Primitive width, Primitive height)
 		{
 			count = count + 1;
-			var shape = new Panel { Name = "Rectangle" + count, BackColor = GraphicsWindow.Brush, Size = new Size(GraphicsWindow.Whole(width), GraphicsWindow.Whole(height)) };
+			var shape = new Panel { Name = "Rectangle" + count, BackColor = GraphicsWindow.Brush, Size = new Size(width.Whole, height.Whole) };
 			GraphicsWindow.Window.Controls.Add(shape);
 			return shape.Name;
 		}
 
 		public static void Move(Primitive shapeName, Primitive x, Primitive y)
 		{
-			GraphicsWindow.Window.Controls[shapeName.ToString()].Location = new Point(GraphicsWindow.Whole(x), GraphicsWindow.Whole(y));
+			GraphicsWindow.Window.Controls[shapeName.ToString()].Location = new Point(x.Whole, y.Whole);
 		}
 
 		public static void Remove(Primitive shapeName)

@@ -24,7 +24,7 @@ namespace Microsoft.SmallBasic.Library
 		{
 			set
 			{
-				Clock.Interval = System.Math.Max(1, GraphicsWindow.Whole(value));
+				Clock.Interval = System.Math.Max(1, value.Whole);
 				Clock.Start();
 			}
 		}
@@ -54,7 +54,7 @@ namespace Microsoft.SmallBasic.Library
 
 		public static Primitive GetRandomNumber(Primitive maxNumber)
 		{
-			return Random.Next(1, GraphicsWindow.Whole(maxNumber) + 1);
+			return Random.Next(1, maxNumber.Whole + 1);
 		}
 	}
 

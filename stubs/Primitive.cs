@@ -29,6 +29,12 @@ namespace Microsoft.SmallBasic.Library
 			get { decimal number; return decimal.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out number) ? number : (decimal?)null; }
 		}
 
+		// The number held as a whole number, as sizes, positions and counts are.
+		internal int Whole
+		{
+			get { return (int)(Number ?? 0); }
+		}
+
 		public static implicit operator Primitive(int value)
 		{
 			return new Primitive(value);
