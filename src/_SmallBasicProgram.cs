@@ -201,7 +201,7 @@ internal sealed class _SmallBasicProgram
 			// kiedy ktoś naciśnie strzałkę w dół, klocek przyspieszy na jedną szybkość klatki.
 			Microsoft.SmallBasic.Library.Timer.Interval = 0;
 		}
-		if ( Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(Microsoft.SmallBasic.Library.GraphicsWindow.LastKey == (Microsoft.SmallBasic.Library.Primitive)"Up") )
+		if ( Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(Microsoft.SmallBasic.Library.Primitive.op_And(Microsoft.SmallBasic.Library.Primitive.op_And(Microsoft.SmallBasic.Library.GraphicsWindow.LastKey == (Microsoft.SmallBasic.Library.Primitive)"Up", (x+ksztaltwys*bok<=(szerokosc*bok))), (y+ksztaltszer*bok<=(wysokosc*bok)))) )
 		{
 			//kiedy ktoś naciśnie strzałkę w górę, kształt obróci się.
 			pom = ksztaltwys;

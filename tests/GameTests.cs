@@ -184,6 +184,37 @@ public class GameTests
 			Drop();
 			Assert.Equal(color, Cell(1, 20 - height));
 		}));
+		// A block that would stick out past the right edge or the floor once turned stays as it is.
+		Play(() => Game(() =>
+		{
+			while (Block().Width == Block().Height)
+			{
+				Press(Keys.Right, 12);
+				Drop();
+			}
+			if (Block().Width > Block().Height)
+			{
+				Press(Keys.Up);
+			}
+			var size = Block().Size;
+			Press(Keys.Right, 12);
+			Press(Keys.Up);
+			Assert.Equal(size, Block().Size);
+			Assert.Equal(300, Block().Right);
+			Press(Keys.Left, 12);
+			Press(Keys.Up);
+			size = Block().Size;
+			string color = Color();
+			while (Block().Bottom != 570)
+			{
+				Timer.Raise();
+			}
+			Press(Keys.Up);
+			Assert.Equal(size, Block().Size);
+			Drop();
+			Assert.Equal(color, Cell(1, 20));
+			Assert.Equal(color, Cell(size.Width / Bok, 21 - size.Height / Bok));
+		}));
 	}
 
 	[Fact]
