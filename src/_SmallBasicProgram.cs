@@ -60,7 +60,7 @@ internal sealed class _SmallBasicProgram
 				// wysokość
 				Microsoft.SmallBasic.Library.GraphicsWindow.DrawRectangle(((i-(1))*bok), ((j-(1))*bok), bok, bok);
 				// rysowanie czarnych ramek o szerokości bok.
-				Microsoft.SmallBasic.Library.GraphicsWindow.BrushColor = (Microsoft.SmallBasic.Library.Primitive)"#FFFFFF";
+				Microsoft.SmallBasic.Library.GraphicsWindow.BrushColor = "#FFFFFF";
 				// wypełnienie plnaszy kolorem białym.
 				Microsoft.SmallBasic.Library.GraphicsWindow.FillRectangle(((i-(1))*bok+(1)), ((j-(1))*bok+(1)), (bok-(1)), (bok-(1)));
 				j = j+1;
@@ -76,7 +76,7 @@ internal sealed class _SmallBasicProgram
 		 while ( z<=szerokosc )
 		{
 			//tablica granica w celu zapamiętania każdej kolumny.
-			granica = (Microsoft.SmallBasic.Library.Primitive)Microsoft.SmallBasic.Library.Primitive.SetArrayValue(Microsoft.SmallBasic.Library.GraphicsWindow.Height,granica,z);
+			granica = Microsoft.SmallBasic.Library.Primitive.SetArrayValue(Microsoft.SmallBasic.Library.GraphicsWindow.Height,granica,z);
 			z = z+1;
 		}
 		// One Tick moves the piece down one cell.
@@ -99,7 +99,7 @@ internal sealed class _SmallBasicProgram
 		Microsoft.SmallBasic.Library.GraphicsWindow.BrushColor = Microsoft.SmallBasic.Library.GraphicsWindow.GetRandomColor();
 		// Colours are redrawn while they equal "White", so a piece is not mistaken for an empty
 		// cell.
-		while ( Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(Microsoft.SmallBasic.Library.GraphicsWindow.BrushColor == (Microsoft.SmallBasic.Library.Primitive)"White") )
+		while ( Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(Microsoft.SmallBasic.Library.GraphicsWindow.BrushColor == "White") )
 		{
 			Microsoft.SmallBasic.Library.GraphicsWindow.BrushColor = Microsoft.SmallBasic.Library.GraphicsWindow.GetRandomColor();
 		}
@@ -132,7 +132,7 @@ internal sealed class _SmallBasicProgram
 				// A landing happens when the piece's bottom edge, y plus its height in pixels,
 				// passes the stack top stored for a column the piece covers. x/bok+q is the
 				// 1-based column under the piece's q-th cell.
-				if ( Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(Microsoft.SmallBasic.Library.Primitive.op_And((y+ksztaltwys*bok>(Microsoft.SmallBasic.Library.Primitive)Microsoft.SmallBasic.Library.Primitive.GetArrayValue(granica,z)), (x/bok+q==z))) )
+				if ( Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(Microsoft.SmallBasic.Library.Primitive.op_And((y+ksztaltwys*bok>Microsoft.SmallBasic.Library.Primitive.GetArrayValue(granica,z)), (x/bok+q==z))) )
 				{
 					w = 1;
 					 while ( w<=ksztaltszer )
@@ -180,28 +180,28 @@ internal sealed class _SmallBasicProgram
 	
 	internal static void sterowaniestrzalkami()
 	{
-		if ( Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(Microsoft.SmallBasic.Library.Primitive.op_And(Microsoft.SmallBasic.Library.GraphicsWindow.LastKey == (Microsoft.SmallBasic.Library.Primitive)"Left", (x*bok>bok))) )
+		if ( Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(Microsoft.SmallBasic.Library.Primitive.op_And(Microsoft.SmallBasic.Library.GraphicsWindow.LastKey == "Left", (x*bok>bok))) )
 		{
 			// kiedy ktoś naciśnie strzałkę w lewo wylosowany wcześniej kwadrat pójdzie w lewo.
 			x = x-bok;
 			Microsoft.SmallBasic.Library.Shapes.Move(ksztalt, x, y);
 		}
-		if ( Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(Microsoft.SmallBasic.Library.Primitive.op_And(Microsoft.SmallBasic.Library.GraphicsWindow.LastKey == (Microsoft.SmallBasic.Library.Primitive)"Right", (x+ksztaltszer*bok<(szerokosc*bok)))) )
+		if ( Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(Microsoft.SmallBasic.Library.Primitive.op_And(Microsoft.SmallBasic.Library.GraphicsWindow.LastKey == "Right", (x+ksztaltszer*bok<(szerokosc*bok)))) )
 		{
 			// kiedy ktoś naciśnie strzałkę w prawo wylosowany wcześniej kwadrat pójdzie w prawo.
 			x = x+bok;
 			Microsoft.SmallBasic.Library.Shapes.Move(ksztalt, x, y);
 		}
-		if ( Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(Microsoft.SmallBasic.Library.GraphicsWindow.LastKey == (Microsoft.SmallBasic.Library.Primitive)"Escape") )
+		if ( Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(Microsoft.SmallBasic.Library.GraphicsWindow.LastKey == "Escape") )
 		{
 			Microsoft.SmallBasic.Library.Program.End();
 		}
-		if ( Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(Microsoft.SmallBasic.Library.GraphicsWindow.LastKey == (Microsoft.SmallBasic.Library.Primitive)"Down") )
+		if ( Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(Microsoft.SmallBasic.Library.GraphicsWindow.LastKey == "Down") )
 		{
 			// kiedy ktoś naciśnie strzałkę w dół, klocek przyspieszy na jedną szybkość klatki.
 			Microsoft.SmallBasic.Library.Timer.Interval = 0;
 		}
-		if ( Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(Microsoft.SmallBasic.Library.Primitive.op_And(Microsoft.SmallBasic.Library.Primitive.op_And(Microsoft.SmallBasic.Library.GraphicsWindow.LastKey == (Microsoft.SmallBasic.Library.Primitive)"Up", (x+ksztaltwys*bok<=(szerokosc*bok))), (y+ksztaltszer*bok<=(wysokosc*bok)))) )
+		if ( Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(Microsoft.SmallBasic.Library.Primitive.op_And(Microsoft.SmallBasic.Library.Primitive.op_And(Microsoft.SmallBasic.Library.GraphicsWindow.LastKey == "Up", (x+ksztaltwys*bok<=(szerokosc*bok))), (y+ksztaltszer*bok<=(wysokosc*bok)))) )
 		{
 			//kiedy ktoś naciśnie strzałkę w górę, kształt obróci się.
 			pom = ksztaltwys;
@@ -227,7 +227,7 @@ internal sealed class _SmallBasicProgram
 			 while ( w<=szerokosc )
 			{
 				// sprawdzenie czy na wylosowanej pozycji dane pole jest wypełnione jeżeli nie to nie ma sensu przeszukiwać całego wiersza.
-				if ( Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(Microsoft.SmallBasic.Library.GraphicsWindow.GetPixel(((w-(1))*bok+((Microsoft.SmallBasic.Library.Primitive)15)), ((q-(1))*bok+((Microsoft.SmallBasic.Library.Primitive)15)))==(Microsoft.SmallBasic.Library.Primitive)"#FFFFFF") )
+				if ( Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean(Microsoft.SmallBasic.Library.GraphicsWindow.GetPixel(((w-(1))*bok+15), ((q-(1))*bok+15))=="#FFFFFF") )
 				{
 					pelnalinia = false;
 					break;
@@ -261,7 +261,7 @@ internal sealed class _SmallBasicProgram
 				// (j-3)*bok+45 equals (j-2)*bok+15, the centre of the row above. Each row is
 				// overwritten with the colours of the row above it, working upward so that every
 				// source row is read before it is overwritten.
-				Microsoft.SmallBasic.Library.GraphicsWindow.BrushColor = Microsoft.SmallBasic.Library.GraphicsWindow.GetPixel(((i-(1))*bok+((Microsoft.SmallBasic.Library.Primitive)15)), ((j-(3))*bok+((Microsoft.SmallBasic.Library.Primitive)45)));
+				Microsoft.SmallBasic.Library.GraphicsWindow.BrushColor = Microsoft.SmallBasic.Library.GraphicsWindow.GetPixel(((i-(1))*bok+15), ((j-(3))*bok+45));
 				// przepisanie kolorów poprzednich wierszy.
 				Microsoft.SmallBasic.Library.GraphicsWindow.FillRectangle(((i-(1))*bok+(1)), ((j-(1))*bok+(1)), (bok-(1)), (bok-(1)));
 				i = i+1;
@@ -272,7 +272,7 @@ internal sealed class _SmallBasicProgram
 		 while ( j<=szerokosc )
 		{
 			// ustawienie koloru białego
-			Microsoft.SmallBasic.Library.GraphicsWindow.BrushColor = (Microsoft.SmallBasic.Library.Primitive)"#FFFFFF";
+			Microsoft.SmallBasic.Library.GraphicsWindow.BrushColor = "#FFFFFF";
 			//narysowanie pustego wiersza.
 			Microsoft.SmallBasic.Library.GraphicsWindow.FillRectangle(((j-(1))*bok+(1)), 1, (bok-(1)), (bok-(1)));
 			j = j+1;
@@ -282,7 +282,7 @@ internal sealed class _SmallBasicProgram
 		 while ( w<=szerokosc )
 		{
 			//w tablicy "granica" znajdują się wartości y określające, na której wysokości są bloki.
-			granica = (Microsoft.SmallBasic.Library.Primitive)Microsoft.SmallBasic.Library.Primitive.SetArrayValue((((Microsoft.SmallBasic.Library.Primitive)Microsoft.SmallBasic.Library.Primitive.GetArrayValue(granica,w))+bok),granica,w);
+			granica = Microsoft.SmallBasic.Library.Primitive.SetArrayValue((Microsoft.SmallBasic.Library.Primitive.GetArrayValue(granica,w)+bok),granica,w);
 			w = w+1;
 		}
 	}
