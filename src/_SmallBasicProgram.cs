@@ -251,7 +251,7 @@ internal sealed class _SmallBasicProgram
 	{
 		j = pomy;
 		// wybrana linia.
-		for (; j>=2; j+= -1)
+		for (; j>=2; j = j-1)
 		{
 			// wszystko powyżej wypełnionej linii ma być przepisane w dół o jedną pozycję.Pętla przeszukuje wiersze od dołu do 2 wiersza.
 			i = 1;
